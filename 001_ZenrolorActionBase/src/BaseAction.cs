@@ -9,9 +9,7 @@ using Zenrolor.PlugIn.View;
 using System.Data;
 using System.Reflection;
 using ICSharpCode.Core;
-using Zenrolor.Codd.Meta;
 using System;
-using Zenrolor.Controls.Base.Components;
 
 namespace Zenrolor.Action.Base
 {

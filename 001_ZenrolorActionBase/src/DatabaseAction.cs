@@ -9,8 +9,6 @@ using Zenrolor.Action.Base;
 using Zenrolor.Controls.Base;
 using Zenrolor.Basic;
 using Zenrolor.Codd.Session;
-using Zenrolor.Gui;
-using Zenrolor.PlugIn;
 
 
 namespace Zenrolor.Action.Base

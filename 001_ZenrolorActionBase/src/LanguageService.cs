@@ -155,7 +155,7 @@ namespace Zenrolor.Action.Base
                 return returnValue;
             }
             // A missing key returns an empty string, never null.
-            return returnValue;
+            return string.Empty;
         }
         /// <summary>
         /// 读取配置语言包。

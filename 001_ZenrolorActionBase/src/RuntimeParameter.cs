@@ -4,7 +4,6 @@ using Zenrolor.Basic;
 using Zenrolor.Codd.Session;
 using Zenrolor.Controls.Base;
 using System.Windows.Forms;
-using Zenrolor.Gui;
 
 namespace Zenrolor.Action.Base
 {
