@@ -28,7 +28,7 @@ namespace Zenrolor.Gui.Workbench
             Form form = view as Form;
             if (form != null)
             {
-                form.FormClosed += delegate { _views.Remove(view); };
+                form.Disposed += delegate { _views.Remove(view); };
                 form.MdiParent = this;
                 form.Show();
             }
