@@ -468,8 +468,7 @@ namespace Zenrolor.Action.Base
         {
             List<Component> list = new List<Component>();
             List<Component> clist = new List<Component>();
-            // Components of the current screen come first, then those of all workbench forms, so
-            // the current screen's components can appear twice.
+            // Components of the current screen come first, then those of the other workbench forms.
             Control owner = GetThisOwer();
             if (owner != null)
             {
@@ -485,7 +484,10 @@ namespace Zenrolor.Action.Base
             clist = getAllFormAllComponents();
             foreach (Component c in clist)
             {
-                list.Add(c);
+                if (!list.Contains(c))
+                {
+                    list.Add(c);
+                }
             }
 
             return list;
