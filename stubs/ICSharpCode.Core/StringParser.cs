@@ -10,10 +10,6 @@ namespace ICSharpCode.Core
     {
         public static string Parse(string text)
         {
-            if (text == null)
-            {
-                return null;
-            }
             return Regex.Replace(text, @"\$\{res:([^}]+)\}", match => ResourceService.GetString(match.Groups[1].Value));
         }
     }

@@ -16,15 +16,5 @@ namespace SqlServerStandIn
         {
             return new StandInConnection();
         }
-
-        public override DbCommand CreateCommand()
-        {
-            return new StandInCommand();
-        }
-
-        public override DbParameter CreateParameter()
-        {
-            return Sqlite.CreateParameter();
-        }
     }
 }
