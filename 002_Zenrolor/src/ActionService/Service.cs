@@ -246,12 +246,14 @@ namespace Zenrolor.ActionService
                 {
                     try
                     {
-                        // A bad file is skipped silently; files already loaded keep their entries,
+                        // A bad file is logged and skipped; files already loaded keep their entries,
                         // and one file can be partly loaded.
                         this.IniDesignAction(fi);
                     }
-                    catch
-                    { }
+                    catch (Exception ex)
+                    {
+                        LoggingService<Service>.Error(fi.FullName, ex);
+                    }
                 }
             }
 
@@ -373,8 +375,10 @@ namespace Zenrolor.ActionService
                     {
                         this.IniDesignToRuntime(fi);
                     }
-                    catch
-                    { }
+                    catch (Exception ex)
+                    {
+                        LoggingService<Service>.Error(fi.FullName, ex);
+                    }
                 }
             }
 
@@ -531,8 +535,9 @@ namespace Zenrolor.ActionService
                     {
                         this.IniRuntimeAction(fi);
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        LoggingService<Service>.Error(fi.FullName, ex);
                     }
                 }
                 // Auto-run happens only when the config folder exists, and only after all three
