@@ -98,19 +98,19 @@ namespace Zenrolor.Action.Base
             {
                 if (item.Name.Equals("Language", StringComparison.CurrentCultureIgnoreCase))
                 {
-                    foreach (XmlNode subMemu in item.ChildNodes)
+                    foreach (XmlNode entry in item.ChildNodes)
                     {
                         // An entry needs both a key and a value attribute. Its key must parse as
                         // an int, for example key="12". Entries that do not meet this are skipped.
-                        if (subMemu.Attributes != null && subMemu.Attributes.Count > 1 && subMemu.Attributes["key"] != null && subMemu.Attributes["key"].Value != null && subMemu.Attributes["value"] != null && subMemu.Attributes["value"].Value != null)
+                        if (entry.Attributes != null && entry.Attributes.Count > 1 && entry.Attributes["key"] != null && entry.Attributes["key"].Value != null && entry.Attributes["value"] != null && entry.Attributes["value"].Value != null)
                         {
                             int tmpK = 0;
                             // The first file that defines a key wins, and later duplicates are
                             // ignored. The winner depends on the order GetFiles returns the files
                             // in.
-                            if (int.TryParse(subMemu.Attributes["key"].Value.ToString(), out tmpK) && !_languageDic.ContainsKey(tmpK))
+                            if (int.TryParse(entry.Attributes["key"].Value.ToString(), out tmpK) && !_languageDic.ContainsKey(tmpK))
                             {
-                                _languageDic.Add(tmpK, subMemu.Attributes["value"].Value.ToString());
+                                _languageDic.Add(tmpK, entry.Attributes["value"].Value.ToString());
                             }
                         }
                     }

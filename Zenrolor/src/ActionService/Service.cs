@@ -544,12 +544,12 @@ namespace Zenrolor.ActionService
                 // loading steps, so mappings and classes are in place.
                 if (isAutoRun)
                 {
-                    foreach (DesignAction runtimeAction in designActionList)
+                    foreach (DesignAction designAction in designActionList)
                     {
-                        if (runtimeAction.AutoRun)
+                        if (designAction.AutoRun)
                         {
                             List<string> actionGuidList = new List<string>();
-                            actionGuidList.Add(runtimeAction.GUID);
+                            actionGuidList.Add(designAction.GUID);
                             // Each auto action runs on its own, so a stop requested by one does
                             // not stop the rest.
                             this.Run(null, actionGuidList);
